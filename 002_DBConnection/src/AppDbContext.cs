@@ -56,6 +56,7 @@ public class AppDbContext : DbContext
     {
         // Only added or modified BaseEntity rows are stamped. UserNovel does not derive from
         // BaseEntity, so it gets no times.
+        var now = DateTime.Now;
         foreach (var i in ChangeTracker.Entries().Where(x =>
                      x.Entity is BaseEntity && (x.State == EntityState.Modified ||
                                                 x.State == EntityState.Added)))
@@ -65,9 +66,14 @@ public class AppDbContext : DbContext
             if (i.State == EntityState.Added)
             {
                 //Can be null, but we assume it's not.
-                ((BaseEntity)i.Entity!).DateCreated = DateTime.Now;
+                ((BaseEntity)i.Entity!).DateCreated = now;
             }
-            ((BaseEntity)i.Entity!).DateModified = DateTime.Now;
+            else
+            {
+                // An edit keeps the stored creation time, whatever value was copied over it.
+                i.Property(nameof(BaseEntity.DateCreated)).IsModified = false;
+            }
+            ((BaseEntity)i.Entity!).DateModified = now;
         }
     }
 

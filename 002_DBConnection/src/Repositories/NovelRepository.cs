@@ -27,6 +27,10 @@ public class NovelRepository : BaseRepository<Novel>, INovelRepository
     {
         // Falls back to the incoming novel when none with its key is stored.
         var dbEntity = await GetIncluded(entity) ?? entity;
+        // A stored novel takes the incoming fields; its Guid and audit times stay as stored.
+        dbEntity.Title = entity.Title;
+        dbEntity.LastUpdated = entity.LastUpdated;
+        dbEntity.DatePosted = entity.DatePosted;
         // Reusing the tracked author keeps one row per author Url.
         dbEntity.Author = await _authorRepository.GetIncluded(entity.Author) ?? entity.Author;
 
@@ -101,8 +105,8 @@ public class NovelRepository : BaseRepository<Novel>, INovelRepository
         await GetWhereIncluded(n => n.Title.Contains(name));
 
     /// <summary>
-    /// Matches any tag whose value contains the text, e.g. "act" finds "Action".
+    /// Matches any tag whose value contains the text, ignoring case, e.g. "act" finds "Action".
     /// </summary>
     public async Task<IEnumerable<Novel>> LookupNovelsByTag(string tag) =>
-        await GetWhereIncluded(n => n.Tags.Any(nt => nt.TagValue.Contains(tag)));
+        await GetWhereIncluded(n => n.Tags.Any(nt => nt.TagValue.Contains(tag, StringComparison.OrdinalIgnoreCase)));
 }
