@@ -33,7 +33,7 @@ foreach (var novel in await novels.GetAllIncluded())
 }
 Console.WriteLine($"Title contains '{args[2]}': {string.Join(", ", (await novels.LookupNovelsByName(args[2])).Select(n => n.Title))}");
 Console.WriteLine($"Tag contains '{args[3]}': {string.Join(", ", (await novels.LookupNovelsByTag(args[3])).Select(n => n.Title))}");
-var watched = db.UserNovels.Include(w => w.Novel).Where(w => w.UserId == user.Id).Select(w => w.Novel.Title);
+var watched = db.UserNovels.Where(w => w.UserId == user.Id).Select(w => w.Novel.Title);
 Console.WriteLine($"{user.Email} watches: {string.Join(", ", watched)}");
 return 0;
 
