@@ -1,6 +1,5 @@
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using Newtonsoft.Json;
 using Shared.AccessLayers;
 using Shared.Models;
